@@ -150,9 +150,8 @@ internal static class FontFactory
             }
         }
 
-        // The last resort ignores the requested size and always uses 9 points. Only the style is
-        // honoured.
-        return new Font(Control.DefaultFont.Name, 9f, style);
+        // The last resort is the default family at the requested size and style.
+        return new Font(Control.DefaultFont.Name, size, style);
     }
 #endregion
 

@@ -241,8 +241,8 @@ namespace ComponentOwl.BetterSplitButton
 						// Example: RGB(200,200,200) has brightness above 0.5, so it becomes
 						// RGB(180,180,180).
 						float factor = (backgroundColor.GetBrightness() < .5f) ? 1.2f : 0.9f;
-						// With a dark background, 1.2 times a channel above 212 would exceed 255.
-						backBrush = new SolidBrush(Color.FromArgb((int) (factor * BackColor.R), (int) (factor * BackColor.G), (int) (factor * BackColor.B)));
+						// Each channel is capped at 255, which 1.2 times a channel above 212 would exceed.
+						backBrush = new SolidBrush(Color.FromArgb(Math.Min(255, (int) (factor * BackColor.R)), Math.Min(255, (int) (factor * BackColor.G)), Math.Min(255, (int) (factor * BackColor.B))));
 					}
 					else
 						backBrush = new SolidBrush(FlatAppearance.MouseOverBackColor);
