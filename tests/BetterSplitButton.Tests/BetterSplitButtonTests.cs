@@ -21,7 +21,7 @@ public class BetterSplitButtonTests
 
   private static Color PixelOf(TestButton button, Point point)
   {
-    using (var bitmap = button.Paint())
+    using (var bitmap = button.PaintToBitmap())
       return bitmap.GetPixel(point.X, point.Y);
   }
 
@@ -36,10 +36,10 @@ public class BetterSplitButtonTests
     yield return BlockStage.Header;
     host.HoldSpace();
     yield return BlockStage.Data;
-    host.Button.KeyUp(Keys.Space);
+    host.Button.ReleaseKey(Keys.Space);
     host.PointAtSplit();
     yield return BlockStage.Tables;
-    host.Button.MouseClick();
+    host.Button.ClickWithMouse();
     yield return BlockStage.Copy;
     host.Menu.Close();
     host.Button.Enabled = false;
@@ -67,7 +67,7 @@ public class BetterSplitButtonTests
       foreach (BlockStage state in States(host))
       {
         Assert.Equal(state, button.State);
-        using (Bitmap bitmap = button.Paint())
+        using (Bitmap bitmap = button.PaintToBitmap())
         {
           AssertColor(state == BlockStage.Done ? SystemColors.ControlDark : button.ForeColor, bitmap.GetPixel(Glyph.X, Glyph.Y));
           if (state != BlockStage.Done)
@@ -114,7 +114,7 @@ public class BetterSplitButtonTests
       button.DialogResult = DialogResult.OK;
 
       host.PointAtMain();
-      button.MouseClick();
+      button.ClickWithMouse();
       Assert.Equal(1, clicks);
       Assert.Equal(DialogResult.OK, host.Form.DialogResult);
 
@@ -139,7 +139,7 @@ public class BetterSplitButtonTests
       button.ContextMenuStrip = host.Menu;
 
       host.PointAtSplit();
-      button.MouseClick();
+      button.ClickWithMouse();
 
       Assert.Equal(new[] { "SplitButtonClick", "BeforeMenuShown" }, events);
       Assert.True(host.Menu.Visible);
@@ -168,7 +168,7 @@ public class BetterSplitButtonTests
       Application.DoEvents();
       host.Button.ContextMenuStrip = host.Menu;
       host.PointAtSplit();
-      host.Button.MouseClick();
+      host.Button.ClickWithMouse();
 
       Assert.True(host.Menu.Visible);
       Assert.Equal(host.Button.PointToScreen(new Point(0, -host.Menu.Height)), host.Menu.Bounds.Location);
@@ -186,7 +186,7 @@ public class BetterSplitButtonTests
       host.Button.AlwaysDropDown = true;
 
       host.PointAtMain();
-      host.Button.MouseClick();
+      host.Button.ClickWithMouse();
 
       Assert.Equal(1, splitClicks);
       Assert.True(host.Menu.Visible);
@@ -204,16 +204,16 @@ public class BetterSplitButtonTests
       button.ContextMenuStrip = host.Menu;
 
       host.HoldSpace();
-      button.KeyUp(Keys.Space);
+      button.ReleaseKey(Keys.Space);
       Assert.Equal(1, clicks);
 
-      button.KeyDown(Keys.Space | Keys.Control);
-      button.KeyUp(Keys.Space | Keys.Control);
+      button.PressKey(Keys.Space | Keys.Control);
+      button.ReleaseKey(Keys.Space | Keys.Control);
       Assert.True(host.Menu.Visible);
       Assert.Equal(BlockStage.Copy, button.State);
 
-      button.KeyDown(Keys.Space | Keys.Control);
-      button.KeyUp(Keys.Space | Keys.Control);
+      button.PressKey(Keys.Space | Keys.Control);
+      button.ReleaseKey(Keys.Space | Keys.Control);
       Assert.False(host.Menu.Visible);
       Assert.Equal(1, clicks);
     }
@@ -226,7 +226,7 @@ public class BetterSplitButtonTests
     {
       host.Button.ContextMenuStrip = host.Menu;
       host.HoldSpace();
-      host.Button.KeyUp(Keys.ControlKey);
+      host.Button.ReleaseKey(Keys.ControlKey);
 
       Assert.True(host.Menu.Visible);
     }
@@ -269,13 +269,13 @@ public class BetterSplitButtonTests
       button.ContextMenuStrip = host.Menu;
       button.Text = "&Go";
 
-      button.KeyDown(Keys.G | Keys.Alt);
+      button.PressKey(Keys.G | Keys.Alt);
       Assert.True(button.Mnemonic('g'));
       Assert.True(host.Menu.Visible);
       Assert.Equal(0, clicks);
       host.Menu.Close();
 
-      button.KeyUp(Keys.G);
+      button.ReleaseKey(Keys.G);
       Assert.True(button.Mnemonic('g'));
       Assert.Equal(1, clicks);
       Assert.False(button.Mnemonic('x'));
@@ -441,7 +441,7 @@ public class BetterSplitButtonTests
       Assert.Equal(BlockStage.Header, button.State);
       host.HoldSpace();
       Assert.Equal(BlockStage.Data, button.State);
-      button.KeyUp(Keys.Space);
+      button.ReleaseKey(Keys.Space);
       Assert.Equal(BlockStage.Header, button.State);
 
       button.Enabled = false;
@@ -454,7 +454,7 @@ public class BetterSplitButtonTests
       var other = new TestButton { Location = new Point(150, 10), ContextMenuStrip = host.Menu };
       host.Form.Controls.Add(other);
       host.PointAtSplit();
-      button.MouseClick();
+      button.ClickWithMouse();
       other.ResourceStrings();
       Assert.Equal(BlockStage.Copy, button.State);
       Assert.Equal(BlockStage.Initial, other.State);

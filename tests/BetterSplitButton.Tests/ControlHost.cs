@@ -25,9 +25,9 @@ public class TestButton : BetterSplitButton
 
   public BlockStage State => (BlockStage) typeof(BetterSplitButton).GetField("mState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this);
 
-  public void KeyDown(Keys keyData) => OnKeyDown(new KeyEventArgs(keyData));
+  public void PressKey(Keys keyData) => OnKeyDown(new KeyEventArgs(keyData));
 
-  public void KeyUp(Keys keyData) => OnKeyUp(new KeyEventArgs(keyData));
+  public void ReleaseKey(Keys keyData) => OnKeyUp(new KeyEventArgs(keyData));
 
   public bool CmdKey(Keys keyData)
   {
@@ -38,7 +38,7 @@ public class TestButton : BetterSplitButton
   public bool Mnemonic(char charCode) => ProcessMnemonic(charCode);
 
   /// <summary>Presses and releases the left button where the pointer is, as a mouse click does.</summary>
-  public void MouseClick()
+  public void ClickWithMouse()
   {
     var args = new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0);
     OnMouseDown(args);
@@ -51,7 +51,7 @@ public class TestButton : BetterSplitButton
 
   public void MouseMoveHere() => OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, 0, 0, 0));
 
-  public Bitmap Paint()
+  public Bitmap PaintToBitmap()
   {
     var bitmap = new Bitmap(Width, Height);
     using (var graphics = Graphics.FromImage(bitmap))
@@ -103,7 +103,7 @@ public sealed class ControlHost : IDisposable
   {
     Button.Focus();
     Application.DoEvents();
-    Button.KeyDown(Keys.Space);
+    Button.PressKey(Keys.Space);
   }
 
   public void Dispose()
