@@ -126,8 +126,7 @@ internal sealed class DeflateUtil
         // Raw bytes also go into the window so later copies can refer back to them.
         if (storedRemaining > 0)
         {
-          int length = Math.Min(count, storedRemaining);
-          bitReader.ReadBytes(buffer, offset, length);
+          int length = bitReader.ReadBytes(buffer, offset, Math.Min(count, storedRemaining));
           window.WriteBytes(buffer, offset, length);
           storedRemaining -= length;
           offset += length;
@@ -374,13 +373,17 @@ internal sealed class DeflateUtil
     }
 
     /// <summary>
-    /// Reads bytes from the backing stream.
+    /// Reads bytes from the backing stream and returns how many were read.
     /// </summary>
-    internal void ReadBytes(byte[] buffer, int offset, int count)
+    internal int ReadBytes(byte[] buffer, int offset, int count)
     {
-      int read = this.stream.Read(buffer, offset, count);
+      // Reads again after a short read, until count bytes have come or the stream has ended.
+      int read = 0, last;
+      while (read < count && (last = this.stream.Read(buffer, offset + read, count - read)) > 0)
+        read += last;
       // Advances by the bytes actually read, converted to bits.
       this.bitPosition += read << 3;
+      return read;
     }
   }
 

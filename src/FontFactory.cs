@@ -113,9 +113,9 @@ internal static class FontFactory
     {
         Font font;
 
-        // Families are tried in a fixed order of preference. A family that fails once is marked
-        // unsupported for the rest of the process and is skipped in later calls, so the flags are
-        // never set back to true.
+        // Families are tried in a fixed order of preference. A family that is not installed is
+        // marked unsupported for the rest of the process and is skipped in later calls, so the
+        // flags are never set back to true.
         if (segoeUiSupported)
         {
             // The out argument writes the support flag directly into the static field for this
@@ -186,7 +186,10 @@ internal static class FontFactory
         }
         catch (ArgumentException)
         {
+            // The family lacks the requested style; it stays supported for other styles.
             font = null;
+            supported = true;
+            return false;
         }
 
         if (font != null)

@@ -771,7 +771,7 @@ internal static class Guard
 
 		// The expected length comes from the hash size of the algorithm, so the same string can be
 		// valid for one algorithm and not for another.
-		if (!TryValidateHexDigits(value, HashUtil.GetHashSize(algorithm), StringMessages.Get(20554), ref message))
+		if (!TryValidateHexDigits(value, HashUtil.GetHashSize(algorithm), variableName, ref message))
 		{
 			throw new ArgumentException(message);
 		}
@@ -787,7 +787,7 @@ internal static class Guard
 	/// <returns><see langword="true"/> if <paramref name="value"/> is valid otherwise <see langword="false"/>.</returns>
 	public static bool TryValidateEncoding(string value, Flag algorithm, string variableName, ref string message)
 	{
-		return TryValidateHexDigits(value, HashUtil.GetHashSize(algorithm), StringMessages.Get(20554), ref message);
+		return TryValidateHexDigits(value, HashUtil.GetHashSize(algorithm), variableName, ref message);
 	}
 
 	/// <summary>
@@ -830,10 +830,10 @@ internal static class Guard
 	/// <returns><see langword="true"/> if <paramref name="value"/> is valid otherwise <see langword="false"/>.</returns>
 	public static bool TryValidateHexString(string value, string variableName, ref string message)
 	{
-		// The byte count is derived from the string itself, so only odd length and non-hex
-		// characters can fail. For example, length 5 gives 2 bytes, expects 4 characters and
-		// fails.
-		return TryValidateHexDigits(value, value.Length >> 1, variableName, ref message);
+		// The byte count is derived from the string itself, so besides null only odd length and
+		// non-hex characters can fail. For example, length 5 gives 2 bytes, expects 4 characters
+		// and fails.
+		return TryValidateHexDigits(value, value == null ? 0 : value.Length >> 1, variableName, ref message);
 	}
 
 	/// <summary>

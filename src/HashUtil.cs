@@ -81,9 +81,9 @@ internal static class HashUtil
         HashAlgorithm hash = CreateHashAlgorithm(algorithm);
         byte[] result;
 
-        // ASCII encoding turns every non-ASCII character into the same replacement byte. Texts
-        // that differ only in those characters therefore hash alike.
-        result = hash.ComputeHash(Encoding.ASCII.GetBytes(text));
+        // UTF-8 gives ASCII text the same bytes as ASCII encoding, and every other character
+        // bytes of its own, so texts that differ only in those characters hash apart.
+        result = hash.ComputeHash(Encoding.UTF8.GetBytes(text));
         // Clear releases the algorithm's resources once the digest has been taken. The returned
         // array is its own copy and stays valid.
         hash.Clear();

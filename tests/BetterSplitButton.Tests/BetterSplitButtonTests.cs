@@ -85,6 +85,10 @@ public class BetterSplitButtonTests
       button.SplitImageList = images;
       foreach (BlockStage state in States(host))
         AssertColor(colors[(int) state], PixelOf(button, Glyph));
+
+      // The content is drawn whatever the TextImageRelation, not only with Overlay.
+      button.TextImageRelation = TextImageRelation.ImageBeforeText;
+      AssertColor(Color.Lime, PixelOf(button, imagePoint));
     }
   }
 

@@ -61,10 +61,22 @@ public class DeflateUtilTests
     return builder.ToString();
   }
 
+  /// <summary>A stream whose Read gives at most one byte a call.</summary>
+  private sealed class OneByteStream : MemoryStream
+  {
+    public OneByteStream(byte[] data) : base(data) { }
+
+    public override int Read(byte[] buffer, int offset, int count) => base.Read(buffer, offset, Math.Min(1, count));
+  }
+
   [Fact]
   public void Inflates_a_stored_block()
   {
     Assert.Equal("stored bytes", Inflate(Stored("stored bytes", true)));
+
+    var output = new MemoryStream();
+    DeflateUtil.CopyStream(new OneByteStream(Stored("stored bytes", true)), output);
+    Assert.Equal("stored bytes", Encoding.ASCII.GetString(output.ToArray()));
   }
 
   [Fact]

@@ -19,6 +19,7 @@ public class HelperTests
     Assert.Equal("a9993e364706816aba3e25717850c26c9cd0d89d", HexDigits(HashUtil.HashText("abc", Flag.Set)));
     Assert.Equal(16, HashUtil.ComputeHash("abc", Flag.Unset).Length);
     Assert.Equal(20, HashUtil.GetHashSize(Flag.Set));
+    Assert.NotEqual(HashUtil.HashText("caf\u00e9", Flag.Unset), HashUtil.HashText("caf\u00e8", Flag.Unset));
     Assert.IsAssignableFrom<MD5>(HashUtil.CreateHashAlgorithm(Flag.Unset));
     Assert.IsAssignableFrom<SHA1>(HashUtil.CreateHashAlgorithm(Flag.Set));
     Assert.Throws<ApplicationException>(() => HashUtil.CreateHashAlgorithm((Flag) 2));

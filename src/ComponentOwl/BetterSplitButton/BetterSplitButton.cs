@@ -35,6 +35,9 @@ namespace ComponentOwl.BetterSplitButton
 			// Subtracts the caption height so the bottom limit stays below the real maximized work
 			// area. Only the primary monitor is considered.
 			screenSize.Height -= SystemInformation.CaptionHeight;
+			// Set before Show so ResourceStrings, triggered by the VisibleChanged events raised
+			// during Show, gives this instance the pressed split state while the menu is open.
+			mControlWhoOwnsTheMenu = this;
 			// The menu is shown first, below the control, because its Height is only reliable once
 			// it has been laid out. It is reshown above only if that first position would run past
 			// the screen bottom.
@@ -45,11 +48,6 @@ namespace ComponentOwl.BetterSplitButton
 			// it directly above the button.
 			if (PointToScreen(new Point(0, Height)).Y + ContextMenuStrip.Height > screenSize.Height)
 				ContextMenuStrip.Show(this, new Point(0, -ContextMenuStrip.Height));
-
-			// Set last so ResourceStrings, triggered by the VisibleChanged events raised during
-			// Show, does not show the pressed split state for the wrong instance before the menu
-			// is open.
-			mControlWhoOwnsTheMenu = this;
 		}
 
 		/// <summary>
@@ -225,7 +223,7 @@ namespace ComponentOwl.BetterSplitButton
 
 		private void RenderButtonBackgroundInternal_Flat(Graphics g, PushButtonState state)
 		{
-			var backBrush = new SolidBrush(BackColor);
+			SolidBrush backBrush = null;
 
 			switch (state)
 			{
@@ -333,7 +331,8 @@ namespace ComponentOwl.BetterSplitButton
 				area = ClientRectangle;
 				area.Width -= 1;
 				area.Height -= 1;
-				g.DrawRectangle(new Pen(ForeColor), area);
+				using (var pen = new Pen(ForeColor))
+					g.DrawRectangle(pen, area);
 			}
 
 			// Set the background color
@@ -344,7 +343,8 @@ namespace ComponentOwl.BetterSplitButton
 				// bevel.
 				area.Inflate(-4, -4);
 
-				g.FillRectangle(new SolidBrush(BackColor), area);
+				using (var backBrush = new SolidBrush(BackColor))
+					g.FillRectangle(backBrush, area);
 			}
 		}
 
@@ -414,9 +414,8 @@ namespace ComponentOwl.BetterSplitButton
 					textSize = new Rectangle(new Point(0, 0), txtSize);
 				}
 
-				// Only the Overlay relation draws content. For any other TextImageRelation value
-				// nothing is painted in the main part.
-				if (TextImageRelation == TextImageRelation.Overlay)
+				// Every TextImageRelation value draws the content laid over each other, as Overlay
+				// does, which is also how AdjustSizeToContents measures it.
 				{
 					// Draw the image (if any are set at all)
 					Image image = GetImage();
@@ -510,7 +509,7 @@ namespace ComponentOwl.BetterSplitButton
 					}
 
 					if (UseCompatibleTextRendering)
-						g.DrawString(Text, Font, new SolidBrush(ForeColor), textSize, strFormat);
+						g.DrawString(Text, Font, brush, textSize, strFormat);
 					else
 					{
 						if (Enabled)
@@ -534,6 +533,7 @@ namespace ComponentOwl.BetterSplitButton
 
 				brush.Dispose();
 				disabledBrush.Dispose();
+				strFormat.Dispose();
 				g.ResetClip();
 			}
 		}
@@ -623,12 +623,14 @@ namespace ComponentOwl.BetterSplitButton
 					float cY = clipRect.Y + clipRect.Height / 2f;
 					g.CompositingQuality = CompositingQuality.Default;
 					g.SmoothingMode = SmoothingMode.None;
-					g.FillPolygon(new SolidBrush(Enabled ? ForeColor : SystemColors.ControlDark), new PointF[]
+					var glyphBrush = new SolidBrush(Enabled ? ForeColor : SystemColors.ControlDark);
+					g.FillPolygon(glyphBrush, new PointF[]
 					{
 						new PointF(cX - 3 * mSplitGlyphScaling, cY - 1.5f * mSplitGlyphScaling),
 						new PointF(cX + 3 * mSplitGlyphScaling, cY - 1.5f * mSplitGlyphScaling),
 						new PointF(cX, cY + 1.5f * mSplitGlyphScaling),
 					});
+					glyphBrush.Dispose();
 				}
 
 				g.ResetClip();
@@ -849,6 +851,8 @@ namespace ComponentOwl.BetterSplitButton
 			else
 				textSize = TextRenderer.MeasureText(Text, Font, new Size(int.MaxValue, int.MaxValue), textFlags);
 			textSize.Width += 2;
+			g.Dispose();
+			strFormat.Dispose();
 
 			Size contentSize;
 			if (image != null)
