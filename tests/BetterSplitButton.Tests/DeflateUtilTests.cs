@@ -44,10 +44,12 @@ public class DeflateUtilTests
     return new byte[] { (byte) (final ? 7 : 6), (byte) length, (byte) (length >> 8) }.Concat(bytes).ToArray();
   }
 
-  private static string Inflate(byte[] data)
+  private static string Inflate(byte[] data) => Inflate(new MemoryStream(data));
+
+  private static string Inflate(Stream source)
   {
     var output = new MemoryStream();
-    DeflateUtil.CopyStream(new MemoryStream(data), output);
+    DeflateUtil.CopyStream(source, output);
     return Encoding.ASCII.GetString(output.ToArray());
   }
 
@@ -73,10 +75,7 @@ public class DeflateUtilTests
   public void Inflates_a_stored_block()
   {
     Assert.Equal("stored bytes", Inflate(Stored("stored bytes", true)));
-
-    var output = new MemoryStream();
-    DeflateUtil.CopyStream(new OneByteStream(Stored("stored bytes", true)), output);
-    Assert.Equal("stored bytes", Encoding.ASCII.GetString(output.ToArray()));
+    Assert.Equal("stored bytes", Inflate(new OneByteStream(Stored("stored bytes", true))));
   }
 
   [Fact]
