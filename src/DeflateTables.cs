@@ -8,7 +8,7 @@ internal static class DeflateTables
   /// <summary>
   /// Order in which the lengths of the 19 code-length codes are sent.
   /// </summary>
-  internal static readonly int[] el = new int[19]
+  internal static readonly int[] CodeLengthOrder = new int[19]
   {
     16, 17, 18, 0, 8, 7, 9, 6, 10, 5, 11, 4, 12, 3, 13, 2, 14, 1, 15
   };
@@ -16,7 +16,7 @@ internal static class DeflateTables
   /// <summary>
   /// Base distance of distance codes 0 to 29.
   /// </summary>
-  internal static readonly int[] eo = new int[30]
+  internal static readonly int[] DistanceBases = new int[30]
   {
     1, 2, 3, 4, 5, 7, 9, 13, 17, 25, 33, 49, 65, 97, 129, 193, 257, 385, 513, 769, 1025, 1537,
     2049, 3073, 4097, 6145, 8193, 12289, 16385, 24577
@@ -25,7 +25,7 @@ internal static class DeflateTables
   /// <summary>
   /// Extra bits of distance codes 0 to 29.
   /// </summary>
-  internal static readonly int[] ep = new int[30]
+  internal static readonly int[] DistanceExtraBits = new int[30]
   {
     0, 0, 0, 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 5, 6, 6, 7, 7, 8, 8, 9, 9, 10, 10, 11, 11, 12, 12, 13, 13
   };
@@ -34,17 +34,17 @@ internal static class DeflateTables
   /// Trees of the fixed codes: literal/length codes 0-143 of length 8, 144-255 of 9, 256-279 of 7
   /// and 280-287 of 8; 30 distance codes of length 5.
   /// </summary>
-  internal static readonly HuffmanTree ek = DeflateTables.FixedTree();
+  internal static readonly HuffmanTree FixedTrees = DeflateTables.BuildFixedTrees();
 
   /// <summary>
   /// Builds the literal and distance trees of a block from their code lengths.
   /// </summary>
-  internal static HuffmanTree e(CodeLength[] literalLengths, CodeLength[] distanceLengths)
+  internal static HuffmanTree BuildTrees(CodeLength[] literalLengths, CodeLength[] distanceLengths)
   {
     return new HuffmanTree()
     {
-      LiteralRoot = DeflateTables.f(literalLengths),
-      DistanceRoot = DeflateTables.f(distanceLengths)
+      LiteralRoot = DeflateTables.BuildTree(literalLengths),
+      DistanceRoot = DeflateTables.BuildTree(distanceLengths)
     };
   }
 
@@ -53,7 +53,7 @@ internal static class DeflateTables
   /// Codes of one length are given in symbol order, and each is walked from its top bit, 0 to the
   /// Left and 1 to the Right.
   /// </summary>
-  internal static HuffmanNode f(CodeLength[] codes)
+  internal static HuffmanNode BuildTree(CodeLength[] codes)
   {
     int maxLength = 0;
     foreach (CodeLength code in codes)
@@ -92,19 +92,19 @@ internal static class DeflateTables
   /// <summary>
   /// Pairs each length with its index as the symbol.
   /// </summary>
-  internal static CodeLength[] c(int[] lengths)
+  internal static CodeLength[] ToCodeLengths(int[] lengths)
   {
     CodeLength[] codes = new CodeLength[lengths.Length];
     for (int index = 0; index < lengths.Length; ++index)
       codes[index].Length = lengths[index];
-    DeflateTables.d(codes);
+    DeflateTables.AssignSymbols(codes);
     return codes;
   }
 
   /// <summary>
   /// Sets each entry's symbol to its index.
   /// </summary>
-  internal static void d(CodeLength[] codes)
+  internal static void AssignSymbols(CodeLength[] codes)
   {
     for (int index = 0; index < codes.Length; ++index)
       codes[index].Symbol = index;
@@ -113,7 +113,7 @@ internal static class DeflateTables
   /// <summary>
   /// Gives the base length and the extra bits of length symbols 257 to 285.
   /// </summary>
-  internal static void h(int symbol, out int baseLength, out int extraBits)
+  internal static void GetLengthBase(int symbol, out int baseLength, out int extraBits)
   {
     if (symbol < 265)
     {
@@ -135,7 +135,7 @@ internal static class DeflateTables
     }
   }
 
-  private static HuffmanTree FixedTree()
+  private static HuffmanTree BuildFixedTrees()
   {
     int[] literalLengths = new int[288];
     for (int symbol = 0; symbol < literalLengths.Length; ++symbol)
@@ -143,6 +143,6 @@ internal static class DeflateTables
     int[] distanceLengths = new int[30];
     for (int symbol = 0; symbol < distanceLengths.Length; ++symbol)
       distanceLengths[symbol] = 5;
-    return DeflateTables.e(DeflateTables.c(literalLengths), DeflateTables.c(distanceLengths));
+    return DeflateTables.BuildTrees(DeflateTables.ToCodeLengths(literalLengths), DeflateTables.ToCodeLengths(distanceLengths));
   }
 }

@@ -101,7 +101,7 @@ internal sealed class DeflateUtil
       {
         storedRemaining = 0;
         // Type 2 uses the shared fixed trees, so no tables are read from the stream.
-        tree = DeflateTables.ek;
+        tree = DeflateTables.FixedTrees;
         isEndOfBlock = false;
       }
       else if (blockType == 5)
@@ -111,7 +111,7 @@ internal sealed class DeflateUtil
         this.ReadDynamicTables(bitReader, out literalLengths, out distanceLengths);
         storedRemaining = 0;
         // Type 5 builds per-block trees from the code lengths that were just read.
-        tree = DeflateTables.e(literalLengths, distanceLengths);
+        tree = DeflateTables.BuildTrees(literalLengths, distanceLengths);
         isEndOfBlock = false;
       }
       blockEnd = bitReader.bitPosition;
@@ -222,7 +222,7 @@ internal sealed class DeflateUtil
     {
       int baseLength;
       int extraBits;
-      DeflateTables.h(symbol, out baseLength, out extraBits);
+      DeflateTables.GetLengthBase(symbol, out baseLength, out extraBits);
       if (extraBits > 0)
         return baseLength + reader.ReadBits(extraBits);
       return baseLength;
@@ -231,8 +231,8 @@ internal sealed class DeflateUtil
     private static int DecodeDistance(BitReader reader, HuffmanNode root)
     {
       int code = DecodeSymbol(reader, root);
-      int baseDistance = DeflateTables.eo[code];
-      int extraBits = DeflateTables.ep[code];
+      int baseDistance = DeflateTables.DistanceBases[code];
+      int extraBits = DeflateTables.DistanceExtraBits[code];
       if (extraBits <= 0)
         return baseDistance;
       return baseDistance + reader.ReadBits(extraBits);
@@ -245,25 +245,25 @@ internal sealed class DeflateUtil
       int literalCount = reader.ReadBits(5) + 257;
       int distanceCount = reader.ReadBits(5) + 1;
       int codeLengthCount = reader.ReadBits(4) + 4;
-      int[] order = DeflateTables.el;
+      int[] order = DeflateTables.CodeLengthOrder;
       int[] codeLengthLengths = new int[19];
-      // Code-length lengths arrive in the permuted order from DeflateTables.el; unsent entries
-      // stay 0.
+      // Code-length lengths arrive in the permuted order from DeflateTables.CodeLengthOrder; unsent
+      // entries stay 0.
       for (int index = 0; index < codeLengthCount; ++index)
         codeLengthLengths[order[index]] = reader.ReadBits(3);
-      CodeLength[] codeLengths = DeflateTables.c(codeLengthLengths);
-      HuffmanNode codeLengthRoot = DeflateTables.f(codeLengths);
+      CodeLength[] codeLengths = DeflateTables.ToCodeLengths(codeLengthLengths);
+      HuffmanNode codeLengthRoot = DeflateTables.BuildTree(codeLengths);
       // Literal and distance lengths are read as one run, because repeat codes may cross the
       // boundary between them.
       int[] lengths = ReadCodeLengths(reader, codeLengthRoot, literalCount + distanceCount);
       literalLengths = new CodeLength[literalCount];
       for (int index = 0; index < literalCount; ++index)
         literalLengths[index].Length = lengths[index];
-      DeflateTables.d(literalLengths);
+      DeflateTables.AssignSymbols(literalLengths);
       distanceLengths = new CodeLength[distanceCount];
       for (int index = 0; index < distanceCount; ++index)
         distanceLengths[index].Length = lengths[index + literalCount];
-      DeflateTables.d(distanceLengths);
+      DeflateTables.AssignSymbols(distanceLengths);
     }
 
     private static int[] ReadCodeLengths(BitReader reader, HuffmanNode root, int count)
