@@ -459,7 +459,7 @@ public class BetterSplitButtonTests
       host.Form.Controls.Add(other);
       host.PointAtSplit();
       button.ClickWithMouse();
-      other.ResourceStrings();
+      other.UpdateState();
       Assert.Equal(BlockStage.Copy, button.State);
       Assert.Equal(BlockStage.Initial, other.State);
 

@@ -35,7 +35,7 @@ namespace ComponentOwl.BetterSplitButton
 			// Subtracts the caption height so the bottom limit stays below the real maximized work
 			// area. Only the primary monitor is considered.
 			screenSize.Height -= SystemInformation.CaptionHeight;
-			// Set before Show so ResourceStrings, triggered by the VisibleChanged events raised
+			// Set before Show so UpdateState, triggered by the VisibleChanged events raised
 			// during Show, gives this instance the pressed split state while the menu is open.
 			mControlWhoOwnsTheMenu = this;
 			// The menu is shown first, below the control, because its Height is only reliable once
@@ -59,7 +59,7 @@ namespace ComponentOwl.BetterSplitButton
 			if (!ContextMenuStrip.Visible)
 				mControlWhoOwnsTheMenu = null;
 
-			ResourceStrings();
+			UpdateState();
 			Invalidate();
 			Update();
 		}
@@ -732,7 +732,7 @@ namespace ComponentOwl.BetterSplitButton
 				if (Focused)
 					mForceMenuShown = true;
 
-				ResourceStrings();
+				UpdateState();
 				kea.Handled = true;
 				kea.SuppressKeyPress = true;
 			}
@@ -776,7 +776,7 @@ namespace ComponentOwl.BetterSplitButton
 				OnClick(EventArgs.Empty);
 			}
 
-			ResourceStrings();
+			UpdateState();
 
 			base.OnKeyUp(kea);
 		}
@@ -939,14 +939,14 @@ namespace ComponentOwl.BetterSplitButton
 		protected override void OnMouseMove(MouseEventArgs mea)
 		{
 			if (Enabled)
-				ResourceStrings();
+				UpdateState();
 			base.OnMouseMove(mea);
 		}
 
 		protected override void OnMouseLeave(EventArgs ea)
 		{
 			if (Enabled)
-				ResourceStrings();
+				UpdateState();
 			base.OnMouseLeave(ea);
 		}
 
@@ -954,7 +954,7 @@ namespace ComponentOwl.BetterSplitButton
 		{
 			if (Enabled)
 			{
-				ResourceStrings();
+				UpdateState();
 				Focus();
 			}
 
@@ -964,7 +964,7 @@ namespace ComponentOwl.BetterSplitButton
 		protected override void OnMouseUp(MouseEventArgs mea)
 		{
 			if (Enabled)
-				ResourceStrings();
+				UpdateState();
 
 			base.OnMouseUp(mea);
 		}
@@ -1062,7 +1062,7 @@ namespace ComponentOwl.BetterSplitButton
 
 				mFlatStyle = value;
 				AdjustSizeToContents();
-				ResourceStrings();
+				UpdateState();
 				Invalidate();
 				Update();
 			}
@@ -1086,7 +1086,7 @@ namespace ComponentOwl.BetterSplitButton
 
 				mImage = value;
 				AdjustSizeToContents();
-				ResourceStrings();
+				UpdateState();
 				Invalidate();
 				Update();
 			}
@@ -1109,7 +1109,7 @@ namespace ComponentOwl.BetterSplitButton
 					return;
 
 				mImageAlign = value;
-				ResourceStrings();
+				UpdateState();
 				Invalidate();
 				Update();
 			}
@@ -1149,7 +1149,7 @@ namespace ComponentOwl.BetterSplitButton
 				// standard ButtonBase.
 				mImageKey = string.Empty;
 				AdjustSizeToContents();
-				ResourceStrings();
+				UpdateState();
 				Invalidate();
 				Update();
 			}
@@ -1179,7 +1179,7 @@ namespace ComponentOwl.BetterSplitButton
 				mImageKey = value;
 				mImageIndex = -1;
 				AdjustSizeToContents();
-				ResourceStrings();
+				UpdateState();
 				Invalidate();
 				Update();
 			}
@@ -1203,7 +1203,7 @@ namespace ComponentOwl.BetterSplitButton
 
 				mImageList = value;
 				AdjustSizeToContents();
-				ResourceStrings();
+				UpdateState();
 				Invalidate();
 				Update();
 			}
@@ -1226,7 +1226,7 @@ namespace ComponentOwl.BetterSplitButton
 					return;
 
 				mSplitGlyphScaling = value;
-				ResourceStrings();
+				UpdateState();
 				Invalidate();
 				Update();
 			}
@@ -1248,7 +1248,7 @@ namespace ComponentOwl.BetterSplitButton
 					return;
 
 				mSplitImageList = value;
-				ResourceStrings();
+				UpdateState();
 				Invalidate();
 				Update();
 			}
@@ -1276,7 +1276,7 @@ namespace ComponentOwl.BetterSplitButton
 
 				mSplitSize = value;
 				AdjustSizeToContents();
-				ResourceStrings();
+				UpdateState();
 				Invalidate();
 				Update();
 			}
@@ -1303,7 +1303,7 @@ namespace ComponentOwl.BetterSplitButton
 
 				base.Text = value;
 				AdjustSizeToContents();
-				ResourceStrings();
+				UpdateState();
 				Invalidate();
 				Update();
 			}
@@ -1326,7 +1326,7 @@ namespace ComponentOwl.BetterSplitButton
 					return;
 
 				mTextAlign = value;
-				ResourceStrings();
+				UpdateState();
 				Invalidate();
 				Update();
 			}
@@ -1350,7 +1350,7 @@ namespace ComponentOwl.BetterSplitButton
 
 				mTextImageRelation = value;
 				AdjustSizeToContents();
-				ResourceStrings();
+				UpdateState();
 				Invalidate();
 				Update();
 			}
@@ -1374,7 +1374,7 @@ namespace ComponentOwl.BetterSplitButton
 
 				mUseMnemonic = value;
 				AdjustSizeToContents();
-				ResourceStrings();
+				UpdateState();
 				Invalidate();
 				Update();
 			}
@@ -1443,7 +1443,7 @@ namespace ComponentOwl.BetterSplitButton
 					return;
 
 				mAlwaysDropDown = value;
-				ResourceStrings();
+				UpdateState();
 				Invalidate();
 				Update();
 			}
@@ -1598,7 +1598,7 @@ namespace ComponentOwl.BetterSplitButton
 		private bool IsMouseInSplit => SplitRectangle.Contains(PointToClient(MousePosition));
 
 		/// <summary>
-		/// Repaints only on a real change, so the many calls to ResourceStrings from mouse moves do
+		/// Repaints only on a real change, so the many calls to UpdateState from mouse moves do
 		/// not cause redundant redraws.
 		/// </summary>
 		private BlockStage CurrentState
@@ -1639,7 +1639,7 @@ namespace ComponentOwl.BetterSplitButton
 					AutoEllipsis = false;
 
 				AdjustSizeToContents();
-				ResourceStrings();
+				UpdateState();
 				Invalidate();
 				Update();
 			}
@@ -1663,7 +1663,7 @@ namespace ComponentOwl.BetterSplitButton
 
 				SetAutoSizeMode(value);
 				AdjustSizeToContents();
-				ResourceStrings();
+				UpdateState();
 				Invalidate();
 				Update();
 			}
@@ -1675,7 +1675,7 @@ namespace ComponentOwl.BetterSplitButton
 		{
 			// Recomputes the state first, so a refresh from NotifyDefault or a focus change paints
 			// the current look.
-			ResourceStrings();
+			UpdateState();
 			base.Refresh();
 		}
 
@@ -1685,7 +1685,7 @@ namespace ComponentOwl.BetterSplitButton
 		/// this instance, then the main part, then the split part. Every input handler calls this
 		/// before painting, so a new state must be added here as well as in OnPaint.
 		/// </summary>
-		internal void ResourceStrings()
+		internal void UpdateState()
 		{
 			if (!Enabled)
 			{
@@ -1713,7 +1713,7 @@ namespace ComponentOwl.BetterSplitButton
 
 		protected override void OnEnabledChanged(EventArgs ea)
 		{
-			ResourceStrings();
+			UpdateState();
 			base.OnEnabledChanged(ea);
 		}
 		#endregion
