@@ -291,9 +291,9 @@ namespace ComponentOwl.BetterSplitButton
 			if (Focused && ShowFocusCues)
 			{
 				// Draw focus rectangle..
-				int focusPendding = adjustBy + 3;
+				int focusPadding = adjustBy + 3;
 				Rectangle rect = ClientRectangle;
-				rect.Inflate(-focusPendding, -focusPendding);
+				rect.Inflate(-focusPadding, -focusPadding);
 				rect.Width -= 1;
 				rect.Height -= 1;
 				var focusPen = new Pen(SystemColors.ControlDark);
@@ -350,11 +350,8 @@ namespace ComponentOwl.BetterSplitButton
 
 		private void RenderForeground(Graphics g)
 		{
-			int splitPartWidth = SplitSize;
-			int buttonWidth = ClientSize.Width;
-
 			// Nothing is drawn when the split part takes the whole width.
-			if (splitPartWidth < buttonWidth)
+			if (SplitSize < ClientSize.Width)
 			{
 				// Measure the content - text and image
 				int borderSize;
@@ -387,7 +384,6 @@ namespace ComponentOwl.BetterSplitButton
 				g.SetClip(clipArea);
 
 				var brush = new SolidBrush(ForeColor);
-				var disabledBrush = new SolidBrush(SystemColors.ControlDark);
 
 				Rectangle contentArea = fgArea;
 				contentArea.X += Padding.Left;
@@ -404,8 +400,7 @@ namespace ComponentOwl.BetterSplitButton
 					Size txtSize = g.MeasureString(Text, Font, contentArea.Width, strFormat).ToSize();
 					// Two extra pixels keep GDI+ measurement from being a little too narrow, which
 					// would otherwise wrap or trim the last character.
-					++txtSize.Width;
-					++txtSize.Width;
+					txtSize.Width += 2;
 					textSize = new Rectangle(new Point(0, 0), txtSize);
 				}
 				else
@@ -532,7 +527,6 @@ namespace ComponentOwl.BetterSplitButton
 				}
 
 				brush.Dispose();
-				disabledBrush.Dispose();
 				strFormat.Dispose();
 				g.ResetClip();
 			}
@@ -541,14 +535,9 @@ namespace ComponentOwl.BetterSplitButton
 		private void RenderDropdownButton(Graphics g)
 		{
 			// Draw 2 long vertical lines on the left side of the split part
-			bool state = AlwaysDropDown;
-			if (!state)
+			if (!AlwaysDropDown)
 			{
-				int buttonWidth = SplitSize;
-				Size controlSize = ClientSize;
-				int controlWidth = controlSize.Width;
-
-				if (buttonWidth < controlWidth)
+				if (SplitSize < ClientSize.Width)
 				{
 					// In the split hover and split pressed states the divider uses solid system
 					// pens. Otherwise it uses half-transparent pens.
@@ -608,8 +597,8 @@ namespace ComponentOwl.BetterSplitButton
 					// The split image list is indexed by state order: Initial, Header, Data,
 					// Tables, Copy, Done. When the list is too short for the state, the first
 					// image is used.
-					if (Convert.ToInt32(mState) < mSplitImageList.Images.Count)
-						img = mSplitImageList.Images[Convert.ToInt32(mState)];
+					if ((int) mState < mSplitImageList.Images.Count)
+						img = mSplitImageList.Images[(int) mState];
 					// Centres the image in the clip. The shift binds looser than the subtraction,
 					// so this is (width - imageWidth) / 2.
 					g.DrawImage(img, clipRect.X + (clipRect.Width - mSplitImageList.ImageSize.Width >> 1), clipRect.Y + (clipRect.Height - mSplitImageList.ImageSize.Height >> 1));
