@@ -45,7 +45,7 @@ internal static class Guard
 
 	#region Private static fields
 
-	private static readonly Set<char> InvalidPathsChars;
+	private static readonly Set<char> InvalidFileNameChars;
 	private static readonly Set<char> Base64Chars;
 
 	#endregion
@@ -66,13 +66,11 @@ internal static class Guard
 		// Filled from Path.GetInvalidFileNameChars, not GetInvalidPathChars, so directory
 		// separators also count as invalid here. The set therefore suits bare file names, not full
 		// paths.
-		InvalidPathsChars = new Set<char>();
+		InvalidFileNameChars = new Set<char>();
 
-		var invalidFileNameChars = Path.GetInvalidFileNameChars();
-
-		foreach (var invalidPathChar in invalidFileNameChars)
+		foreach (var invalidFileNameChar in Path.GetInvalidFileNameChars())
 		{
-			InvalidPathsChars.Add(invalidPathChar);
+			InvalidFileNameChars.Add(invalidFileNameChar);
 		}
 	}
 
@@ -184,7 +182,7 @@ internal static class Guard
 
 		// minLengths and maxLengths must each hold at least expectedRank entries; both bounds are
 		// inclusive. For example, a 3x5 array with min {1,1} and max {3,4} fails on dimension 1.
-		for (var dimension = 0; dimension < expectedRank; )
+		for (var dimension = 0; dimension < expectedRank; dimension++)
 		{
 			var dimensionLength = array.GetLength(dimension);
 
@@ -192,8 +190,6 @@ internal static class Guard
 			{
 				throw new ArgumentException(String.Format(StringMessages.Get(21938), variableName));
 			}
-
-			dimension++;
 		}
 	}
 
@@ -520,7 +516,7 @@ internal static class Guard
 		// The scan stops at the first invalid character, and only that character is reported.
 		for (var i = 0; i < fileName.Length; i++)
 		{
-			if (InvalidPathsChars.Contains(fileName[i]))
+			if (InvalidFileNameChars.Contains(fileName[i]))
 			{
 				message = String.Format(StringMessages.Get(22128), variableName, fileName[i]);
 

@@ -3,6 +3,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Collections.ObjectModel;
 using System.Globalization;
+using ComponentOwl.BetterSplitButton.Collections;
 
 /// <summary>
 /// Hashing and string helpers.
@@ -123,8 +124,7 @@ internal static class HashUtil
         Guard.ThrowIfNull(text, k.a(24243));
         // The byte count is half the text length rounded down. With an odd length, the last
         // character is never parsed.
-        var length = (text.Length >> 1);
-        int index;
+        var length = text.Length >> 1;
         Guard.ThrowIfNotHexDigits(text, length, k.a(24243));
 
         // Upper-casing before parsing is not required by the HexNumber style, which accepts both
@@ -132,7 +132,7 @@ internal static class HashUtil
         text = text.ToUpperInvariant();
         var buffer = new byte[length];
 
-        for (index = 0; index < length; index++)
+        for (int index = 0; index < length; index++)
         {
             // Each byte comes from the two characters at position 2*index, e.g. "0aff" becomes {
             // 0x0A, 0xFF }.
@@ -195,7 +195,7 @@ internal static class HashUtil
 
         // The comparison runs against normalized copies: uppercase when case-insensitive. The
         // caller's spelling of name and parent is kept in the returned value.
-        ComponentOwl.BetterSplitButton.Collections.Set<string> set = new ComponentOwl.BetterSplitButton.Collections.Set<string>();
+        Set<string> set = new Set<string>();
         string key;
         string parentKey;
 
@@ -220,7 +220,7 @@ internal static class HashUtil
             parentKey = parent.ToUpperInvariant();
         }
 
-        string buffer = string.Empty;
+        string buffer;
 
         // The first try uses no number. It succeeds only if the plain formatted name is free.
         buffer = string.Format(k.a(24139), key, parentKey);
@@ -286,10 +286,10 @@ internal static class HashUtil
         for (int index = 0; index < normalized.Length; index++)
         {
             char character = normalized[index];
-            global::System.Globalization.UnicodeCategory category = CharUnicodeInfo.GetUnicodeCategory(character);
+            UnicodeCategory category = CharUnicodeInfo.GetUnicodeCategory(character);
             // Only NonSpacingMark is removed. Spacing and enclosing marks, and letters with no
             // decomposition such as "ø", remain.
-            if (category != global::System.Globalization.UnicodeCategory.NonSpacingMark)
+            if (category != UnicodeCategory.NonSpacingMark)
             {
                 builder.Append(character);
             }
@@ -312,8 +312,7 @@ internal static class HashUtil
         Guard.ThrowIfNull(text, k.a(24561));
         for (int index = 0; index < text.Length; index++)
         {
-            bool isWhiteSpace = char.IsWhiteSpace(text, index);
-            if (isWhiteSpace)
+            if (char.IsWhiteSpace(text, index))
             {
                 // Removing shifts the following characters left. Stepping index back re-examines
                 // the character that moved into this position.
@@ -339,7 +338,7 @@ internal static class HashUtil
     /// </returns>
     internal static HashAlgorithm CreateHashAlgorithm(Flag algorithm)
     {
-        HashAlgorithm hash = default(HashAlgorithm);
+        HashAlgorithm hash;
 
         switch (algorithm)
         {

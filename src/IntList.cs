@@ -19,9 +19,9 @@ internal class IntList
   {
     if (this.count == this.items.Length)
     {
-      int[] numArray = new int[this.count * 2];
-      Array.Copy(this.items, 0, numArray, 0, this.count);
-      this.items = numArray;
+      int[] grown = new int[this.count * 2];
+      Array.Copy(this.items, 0, grown, 0, this.count);
+      this.items = grown;
     }
     this.items[this.count] = value;
     // Returns the index the value was stored at, before the count is incremented.
@@ -30,8 +30,8 @@ internal class IntList
 
   public int[] ToArray()
   {
-    int[] destinationArray = new int[this.count];
-    Array.Copy(this.items, 0, destinationArray, 0, this.count);
-    return destinationArray;
+    int[] result = new int[this.count];
+    Array.Copy(this.items, 0, result, 0, this.count);
+    return result;
   }
 }
