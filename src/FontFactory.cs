@@ -66,7 +66,7 @@ internal static class FontFactory
     /// </returns>
     public static Font DefaultFont()
     {
-        return CreateFont(9f, FontStyle.Regular);
+        return CreateFont(TitleFontSize, FontStyle.Regular);
     }
 
     /// <summary>
@@ -94,7 +94,7 @@ internal static class FontFactory
     /// </returns>
     public static Font FontWithStyle(FontStyle style)
     {
-        return CreateFont(9f, style);
+        return CreateFont(TitleFontSize, style);
     }
 
     /// <summary>
