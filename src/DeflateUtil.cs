@@ -367,7 +367,7 @@ internal sealed class DeflateUtil
       // Unread bits in the partial byte are counted as consumed so bitPosition stays consistent
       // after aligning.
       if (this.bitCount != this.bitsUsed)
-        this.bitPosition += (long) this.bitCount - (long) this.bitsUsed;
+        this.bitPosition += this.bitCount - this.bitsUsed;
       this.bitCount = this.bitsUsed = 0;
       this.bitBuffer = 0U;
     }
